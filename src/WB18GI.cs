@@ -161,9 +161,7 @@ namespace WPFExcelReport
             exAgent.Company = "";
             exAgent.strExcelFile = strExcelFile;
 
-            // Month and day are not zero-padded, so 1 November and 11 January both give
-            // "2024111"-style names that can collide.
-            String DateTime = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+            String DateTime = System.DateTime.Now.ToString("yyyyMMdd");
             ReportFile = "Warehouse\\布卷检验报告"+ DateTime +".xls";
             // The sheet tab is the short time with colons removed, e.g. "14:05" becomes "1405".
             Tabs = System.DateTime.Now.ToShortTimeString().Replace(":","");
