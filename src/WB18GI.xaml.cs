@@ -218,18 +218,25 @@ namespace WPFExcelReport
 
         /// <summary>
         /// Exports whatever the last query left in setUI; before any query the PIECE_INSPECTION
-        /// table does not exist in it.
+        /// table does not exist in it, so the report fails and, like a failed query, is logged.
         /// </summary>
         private void btnReport_Click(object sender, RoutedEventArgs e)
         {
-            m_DataX = new WB18GIData(dicParamater);
-            m_DataX.OracleDB = OracleDB;
-            m_DataX.proxy = proxy;
+            try
+            {
+                m_DataX = new WB18GIData(dicParamater);
+                m_DataX.OracleDB = OracleDB;
+                m_DataX.proxy = proxy;
 
-            m_rpt.exAgent = m_DataX.exAgent;
+                m_rpt.exAgent = m_DataX.exAgent;
 
-            m_rpt.dsSource = setUI;
-            m_rpt.REPORT2EXCEL("EXCEL");
+                m_rpt.dsSource = setUI;
+                m_rpt.REPORT2EXCEL("EXCEL");
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
         }
     }
 }
