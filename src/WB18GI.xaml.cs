@@ -181,8 +181,7 @@ namespace WPFExcelReport
                 {
                     // IsChecked.Value throws if the check box is ever in the indeterminate state;
                     // checked selects piece type "R", otherwise "F".
-                    String Checked = checkBox1.IsChecked.Value.ToString();
-                    if(Checked =="True")
+                    if (checkBox1.IsChecked.Value)
                     {
                         dwUI["TYPE"] = "R";
                     }
@@ -193,8 +192,8 @@ namespace WPFExcelReport
                     dwUI["FROMINSPECTIONDATE"] = frominspectiondate;
                     dwUI["ENDINSPECTIONDATE"] = endinspectiondate;
 
-                    dwUI["LOT"] = LOT.Text.ToString().Trim();
-                    dwUI["ARTICLE"] = ARTICLE.Text.ToString().Trim();
+                    dwUI["LOT"] = LOT.Text.Trim();
+                    dwUI["ARTICLE"] = ARTICLE.Text.Trim();
 
                     DataSet dsTemp = m_Data.BuildData(dwUI);
 
