@@ -74,7 +74,6 @@ namespace WPFExcelReport
                     string col = "";
 
                     byte[] bytes;
-                    string UTF8Str;
                     string strComments;
 
                     foreach (DataRow dr in dsSource.Tables["PIECE_INSPECTION"].Rows)
@@ -83,8 +82,7 @@ namespace WPFExcelReport
                         // The name comes back as GB2312 bytes read as Latin-1 text; re-reading the
                         // Latin-1 bytes as GB2312 restores the Chinese characters.
                         bytes = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dr[col].ToString().Trim());
-                        UTF8Str = System.Text.Encoding.GetEncoding("gb2312").GetString(bytes);
-                        dr[col] = UTF8Str;
+                        dr[col] = System.Text.Encoding.GetEncoding("gb2312").GetString(bytes);
 
                         // The remark key is the card number followed by the version, looked up
                         // under the "WBF" text type.
@@ -149,7 +147,6 @@ namespace WPFExcelReport
 
         public void REPORT2EXCEL(string fileType)
         {
-            Queue InputFile = new Queue();
             String ReportFile = "";
             String Tabs = "";
             String SheetName = "Warehouse_Piece_Inspection";
