@@ -158,8 +158,8 @@ namespace WPFExcelReport
             exAgent.Company = "";
             exAgent.strExcelFile = strExcelFile;
 
-            String DateTime = System.DateTime.Now.ToString("yyyyMMdd");
-            ReportFile = "Warehouse\\布卷检验报告"+ DateTime +".xls";
+            String ReportDate = System.DateTime.Now.ToString("yyyyMMdd");
+            ReportFile = "Warehouse\\布卷检验报告"+ ReportDate +".xls";
             // The sheet tab is the short time with colons removed, e.g. "14:05" becomes "1405".
             Tabs = System.DateTime.Now.ToShortTimeString().Replace(":","");
 
