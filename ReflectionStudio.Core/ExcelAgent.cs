@@ -33,7 +33,7 @@ namespace ReflectionStudio.Core.Helpers
 
         /// <summary>
         /// Copies sheetName into a new sheet named tab, which the following cells go to; the report
-        /// is file in the report folder, the opened template's path less strExcelFile.
+        /// is saved as file in the report folder: the opened template's path less strExcelFile.
         /// </summary>
         public void CreateNewSheet(string file, string sheetName, string tab, params string[] unused)
         {
